@@ -117,15 +117,15 @@ public class Game : MonoBehaviour
 
 
 
-		borderSprite[0].color = borderColor[X.i.gameLocation];
-		borderSprite[1].color = borderColor[X.i.gameLocation];
+		borderSprite[0].color = borderColor[GameController.i.gameLocation];
+		borderSprite[1].color = borderColor[GameController.i.gameLocation];
 
-		if(X.i.gameLocation == 2)
+		if(GameController.i.gameLocation == 2)
 		{
 			dustParticles.SetActive(true);
 		}
 		
-		if(X.i.gameLocation == 3)
+		if(GameController.i.gameLocation == 3)
 		{
 			snowParticles.SetActive(true);
 		}
@@ -138,7 +138,7 @@ public class Game : MonoBehaviour
 		RenderSettings.fog = false;
 		moveZ = 0;
 
-		player = Instantiate(playerCar[X.i.carSelected], new Vector3(0, 0, -10), Quaternion.identity) as GameObject;
+		player = Instantiate(playerCar[GameController.i.carSelected], new Vector3(0, 0, -10), Quaternion.identity) as GameObject;
 		player.transform.parent = transform;
 		carScript = player.GetComponent<PlayerCarLow>();
 		carScript.game = this;
@@ -154,7 +154,7 @@ public class Game : MonoBehaviour
 
 		for(int i = 0; i < poolSize; i++)
 		{
-			poolSegments[i] = Instantiate(theme1Segments[X.i.gameLocation], Vector3.forward * segmentLength * i, Quaternion.identity) as GameObject;
+			poolSegments[i] = Instantiate(theme1Segments[GameController.i.gameLocation], Vector3.forward * segmentLength * i, Quaternion.identity) as GameObject;
 			poolSegments[i].transform.parent = transform;
 			segmentsScript[i] = poolSegments[i].GetComponent<Segment>();
 			segmentsScript[i].game = this;
@@ -208,19 +208,19 @@ public class Game : MonoBehaviour
 		btnCalibrate.initLists();
 		btnCalibrate.gameObject.SetActive(false);
 
-		if(X.i.gameMode == 3)
+		if(GameController.i.gameMode == 3)
 		{
 			timeLeft = 61;
 			opositLine = 0;
 		}
 
-		X.i.PlayMusic(X.i.gameLocation + 1);
+		GameController.i.PlayMusic(GameController.i.gameLocation + 1);
 		
-		if(X.i.carSelected <= 3)
+		if(GameController.i.carSelected <= 3)
 		{
 			fabricEventName = "Level_Tier1_Engine";
 		}
-		else if(X.i.carSelected <= 6)
+		else if(GameController.i.carSelected <= 6)
 		{
 			fabricEventName = "Level_Tier2_Engine";
 		}
@@ -274,7 +274,7 @@ public class Game : MonoBehaviour
 	{
 		// When sounds are turned back on, the engine event is posted again before its RPM is
 		// updated.
-		if (!soundsOn && X.i.sounds)
+		if (!soundsOn && GameController.i.sounds)
 		{
 			Fabric.EventManager.Instance.PostEvent(fabricEventName);
 			Fabric.EventManager.Instance.SetParameter(fabricEventName, "RPM", 700, null);
@@ -282,9 +282,9 @@ public class Game : MonoBehaviour
 		// Engine RPM scales linearly from 700 at standstill to 6000 at maxSpeed; e.g. at half of
 		// maxSpeed it is 3350.
 		Fabric.EventManager.Instance.SetParameter(fabricEventName, "RPM", 700 + 5300 *(playerRB.velocity.z / maxSpeed), null);
-		soundsOn = X.i.sounds;
+		soundsOn = GameController.i.sounds;
 
-		if(X.i.gamePaused)
+		if(GameController.i.gamePaused)
 		{
 			if(!darkBG.gameObject.activeInHierarchy)
 			{
@@ -335,7 +335,7 @@ public class Game : MonoBehaviour
 		// player's forward movement over exactly one frame.
 		lastPlayerZ = player.transform.position.z;
 
-		if(X.i.gameMode == 3)
+		if(GameController.i.gameMode == 3)
 		{
 			if(timeLeft > 0)
 			{
@@ -362,12 +362,12 @@ public class Game : MonoBehaviour
 
 	public void ModeGarage()
 	{
-		X.i.StartGarage();
+		GameController.i.StartGarage();
 	}
 
 	public void RestartGame()
 	{
-		X.i.StartGame();
+		GameController.i.StartGame();
 	}
 
 	void FixedUpdate()
@@ -419,7 +419,7 @@ public class Game : MonoBehaviour
 	void GenerateBiomeIfNeeded()
 	{
 		int r = 5;
-		if(X.i.gameLocation == 1)
+		if(GameController.i.gameLocation == 1)
 		{
 			r = 3;
 		}
@@ -427,7 +427,7 @@ public class Game : MonoBehaviour
 		// river on the left.
 		if(leftBiome.Count == rightBiome.Count && UnityEngine.Random.Range(0, r) == 0 && leftBiome[leftBiome.Count - 1] != Biome.RIVER)
 		{
-			if(X.i.gameLocation == 0 || X.i.gameLocation == 2)
+			if(GameController.i.gameLocation == 0 || GameController.i.gameLocation == 2)
 			{
 				// A hill side gets a HILL_TO_MEADOW piece before the river, which can leave the
 				// two lists at different lengths until the other side catches up.
@@ -444,7 +444,7 @@ public class Game : MonoBehaviour
 				leftBiome.Add(Biome.RIVER);
 				rightBiome.Add(Biome.RIVER);
 			}
-			else if(X.i.gameLocation == 1 || X.i.gameLocation == 3)
+			else if(GameController.i.gameLocation == 1 || GameController.i.gameLocation == 3)
 			{
 				leftBiome.Add(Biome.RIVER);
 				rightBiome.Add(Biome.RIVER);
@@ -471,7 +471,7 @@ public class Game : MonoBehaviour
 		List<Biome> newList = new List<Biome>();
 		Biome b = GetRandomBiome();
 		
-		if(X.i.gameLocation == 0)
+		if(GameController.i.gameLocation == 0)
 		{	
 			if(b == Biome.MEADOW)
 			{
@@ -523,7 +523,7 @@ public class Game : MonoBehaviour
 				newList.Add(b);
 			}
 		}
-		else if(X.i.gameLocation == 1)
+		else if(GameController.i.gameLocation == 1)
 		{
 			// Location 1 has no hills or houses, so those picks fall back to meadow and no
 			// transition pieces are ever needed.
@@ -549,7 +549,7 @@ public class Game : MonoBehaviour
 				newList.Add(b);
 			}
 		}
-		else if(X.i.gameLocation == 2)
+		else if(GameController.i.gameLocation == 2)
 		{
 			if(b == Biome.HOUSE || b == Biome.CROSSING)
 			{
@@ -598,7 +598,7 @@ public class Game : MonoBehaviour
 			}
 		}
 
-		else if(X.i.gameLocation == 3)
+		else if(GameController.i.gameLocation == 3)
 		{
 			if(b == Biome.HOUSE || b == Biome.CROSSING)
 			{
@@ -652,7 +652,7 @@ public class Game : MonoBehaviour
 
 	void UpdateInput() 
 	{
-		if(X.i.gameMode == 3 && timeLeft <= 0)
+		if(GameController.i.gameMode == 3 && timeLeft <= 0)
 			return;
 
 		accTxt.text = "ACC: "+Input.acceleration.x;
@@ -662,15 +662,15 @@ public class Game : MonoBehaviour
 
 		// With tilt control the throttle is held automatically after the first three seconds
 		// unless braking.
-		if(X.i.acc == 1 && !brake && gameDuration > 3) {
+		if(GameController.i.acc == 1 && !brake && gameDuration > 3) {
 			throttle = true;
 		}
 			
-		if(X.i.acc == 1 && btnThrottle.activeInHierarchy)
+		if(GameController.i.acc == 1 && btnThrottle.activeInHierarchy)
 		{
 			btnThrottle.SetActive(false);
 		}
-		else if(X.i.acc == 0 && !btnThrottle.activeInHierarchy)
+		else if(GameController.i.acc == 0 && !btnThrottle.activeInHierarchy)
 		{
 			btnThrottle.SetActive(true);
 		}
@@ -721,12 +721,12 @@ public class Game : MonoBehaviour
 			highSpeedUI += playerRB.velocity.z;
 		}
 
-		if(X.i.gameMode == 2)
+		if(GameController.i.gameMode == 2)
 		{
 			// Only x below -1 counts, which covers the two left lanes at -4.5 and -1.5.
 			if(player.transform.position.x < -1f)
 			{
-				Debug.Log("adding to ol " + X.i.gameMode);
+				Debug.Log("adding to ol " + GameController.i.gameMode);
 				opositLine += playerRB.velocity.z;
 			}
 		}
@@ -839,7 +839,7 @@ public class Game : MonoBehaviour
 		// until it is reached.
 		trafficPool[trIndex].transform.position = new Vector3(lineX[randomLane], trafficPool[trIndex].transform.position.y, segmentLength * 2 - cameraOffset + distanceTraveled);
 		
-		if(X.i.gameMode == 2)
+		if(GameController.i.gameMode == 2)
 		{
 			// In mode 2 cars in the two left lanes are turned round to face the player as oncoming
 			// traffic.
@@ -875,7 +875,7 @@ public class Game : MonoBehaviour
 	{
 		// Tilt is offset by the calibration value, doubled and scaled by the steering setting,
 		// then clamped to -0.5..0.5; e.g. a raw 0.1 with steering 0 gives 0.2.
-		float acc = (Input.acceleration.x + X.i.accCalibarationVal) * 2 * (1 + X.i.steering);
+		float acc = (Input.acceleration.x + GameController.i.accCalibarationVal) * 2 * (1 + GameController.i.steering);
 
 		if(acc > 0.5f)
 		{
@@ -901,7 +901,7 @@ public class Game : MonoBehaviour
 
 	IEnumerator GameOverAnimation()
 	{
-		X.i.fabricPrefab.SetActive(false);
+		GameController.i.fabricPrefab.SetActive(false);
 		resultScreen.transform.parent.gameObject.SetActive(true);
 		StartCoroutine(bottomBanner.Fade(0,1,0.3f));
 		yield return new WaitForSeconds(0.5f);
@@ -912,7 +912,7 @@ public class Game : MonoBehaviour
 		btnRestart.setAlpha(0);
 		btnRestart.gameObject.SetActive(true);
 		StartCoroutine(btnRestart.Fade(0,1,0.3f));
-		X.i.fabricPrefab.SetActive(true);
+		GameController.i.fabricPrefab.SetActive(true);
 	}
 
 	public void Overtake()
@@ -965,7 +965,7 @@ public class Game : MonoBehaviour
 	{
 		// Input is blocked while sampling so a tap cannot disturb the phone or the game during
 		// calibration.
-		X.i.blockedInput = true;
+		GameController.i.blockedInput = true;
 		calibratingText.text = LocalizationManager.i.GetText("CALIBRATING");
 		calibratingWindow.SetActive(true);
 		float calibrationTime = 3f;
@@ -982,11 +982,11 @@ public class Game : MonoBehaviour
 			count++;
 		}
 		
-		X.i.accCalibarationVal = -acc/count;
+		GameController.i.accCalibarationVal = -acc/count;
 
 		calibratingText.text = LocalizationManager.i.GetText("CALIBRATED");
 		yield return new WaitForSeconds(2f);
 		calibratingWindow.SetActive(false);
-		X.i.blockedInput = false;
+		GameController.i.blockedInput = false;
 	}
 }

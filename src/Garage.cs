@@ -100,7 +100,7 @@ public class Garage : MonoBehaviour {
 	void Awake () {
 		// The garage starts on the car last chosen in the game singleton, so returning from a race
 		// shows the same car.
-		carSelected = SlotCarGame.instance.carSelected;
+		carSelected = GameController.i.carSelected;
 		StartCoroutine(LoadCar(carSelected));
 		
 		RenderSettings.fog = true;
@@ -122,7 +122,7 @@ public class Garage : MonoBehaviour {
 		InitRims ();
 		InitColors();
 
-		SlotCarGame.instance.PlayMusic(0);
+		GameController.i.PlayMusic(0);
 	}
 
 	/// <summary>
@@ -172,9 +172,9 @@ public class Garage : MonoBehaviour {
 
 		cameraPivotY = transform.FindChild("CameraPivotY");
 		UpdateCarSelectors ();
-		textRecord0.text = "" + SlotCarGame.instance.bestScoreMode0;
-		textRecord1.text = "" + SlotCarGame.instance.bestScoreMode1;
-		textRecord2.text = "" + SlotCarGame.instance.bestScoreMode2;
+		textRecord0.text = "" + GameController.i.bestScoreMode0;
+		textRecord1.text = "" + GameController.i.bestScoreMode1;
+		textRecord2.text = "" + GameController.i.bestScoreMode2;
 	}
 
 	void OnEnable () {
@@ -246,7 +246,7 @@ public class Garage : MonoBehaviour {
 	
 	private void UpdateCoins () {
 		for (int i=0; i < coinsTxt.Length; i++) {
-			coinsTxt[i].text = "" + SlotCarGame.instance.coins;
+			coinsTxt[i].text = "" + GameController.i.coins;
 		}
 	}
 
@@ -264,7 +264,7 @@ public class Garage : MonoBehaviour {
 
 	public void NextCar () {
 		if (loadingCar)return;
-		if (carSelected < SlotCarGame.instance.prefabCars.Length-1) {
+		if (carSelected < GameController.i.prefabCars.Length-1) {
 			carSelected ++;
 			StartCoroutine (LoadCar (carSelected));
 		}
@@ -273,7 +273,7 @@ public class Garage : MonoBehaviour {
 	private void UpdateCarSelectors () {
 		nextCar.SetActive (true);
 		previousCar.SetActive (true);
-		if (carSelected == SlotCarGame.instance.prefabCars.Length - 1) {
+		if (carSelected == GameController.i.prefabCars.Length - 1) {
 			nextCar.SetActive (false);
 		}
 		if (carSelected == 0) {
@@ -291,7 +291,7 @@ public class Garage : MonoBehaviour {
 		Destroy (carModel);
 		UpdateCarSelectors ();
 		yield return null;
-		carModel = Instantiate(SlotCarGame.instance.prefabCars[id],Vector3.zero,Quaternion.identity) as GameObject;
+		carModel = Instantiate(GameController.i.prefabCars[id],Vector3.zero,Quaternion.identity) as GameObject;
 		carModel.transform.parent = transform;
 		carScript = carModel.GetComponent<PlayerCar>();
 
@@ -306,12 +306,12 @@ public class Garage : MonoBehaviour {
 		
 		loadingCar = false;
 		
-		if(SlotCarGame.instance.playerCars[carSelected].owned){
+		if(GameController.i.playerCars[carSelected].owned){
 			lockedCarAlpha.gameObject.SetActive (false);
 			btnBplay.SetActive (true);
 		}else{
 			btnBplay.SetActive (false);
-			lockedCarPriceValue.text = " " + SlotCarGame.instance.carPrice[carSelected] + "$";
+			lockedCarPriceValue.text = " " + GameController.i.carPrice[carSelected] + "$";
 		
 			lockedCarAlpha.setAlpha (1f);
 			lockedCarAlpha.gameObject.SetActive (true);
@@ -329,7 +329,7 @@ public class Garage : MonoBehaviour {
 		UpdatePrices();
 		// Reapplying the stored rims also writes them back to PlayerPrefs and refreshes the rim
 		// highlight.
-		setRims(SlotCarGame.instance.playerCars[carSelected].rimsSelected);
+		setRims(GameController.i.playerCars[carSelected].rimsSelected);
 		
 		UpdatePaletteSelection();
 	}
@@ -348,16 +348,16 @@ public class Garage : MonoBehaviour {
 	
 		if (selectedPart == CarPart.BODY){
 			carScript.SetPartColor(selectedPart, palette1color[id].sprite.color);
-			SlotCarGame.instance.playerCars[carSelected].palette1Selected = id;
+			GameController.i.playerCars[carSelected].palette1Selected = id;
 		}else if(selectedPart == CarPart.BODY2){
 			carScript.SetPartColor(selectedPart, palette2color[id].sprite.color);
-			SlotCarGame.instance.playerCars[carSelected].palette2Selected = id;
+			GameController.i.playerCars[carSelected].palette2Selected = id;
 		}else if(selectedPart == CarPart.GLASS){
 			carScript.SetPartColor(selectedPart, palette3color[id].sprite.color);
-			SlotCarGame.instance.playerCars[carSelected].palette3Selected = id;
+			GameController.i.playerCars[carSelected].palette3Selected = id;
 		}else if(selectedPart == CarPart.RIMS){
 			carScript.SetPartColor(selectedPart, palette4color[id].sprite.color);
-			SlotCarGame.instance.playerCars[carSelected].palette4Selected = id;
+			GameController.i.playerCars[carSelected].palette4Selected = id;
 		}
 		
 		UpdatePaletteSelection();
@@ -369,22 +369,22 @@ public class Garage : MonoBehaviour {
 	/// </summary>
 	private bool ColorOwned(int id) {
 		if (selectedPart == CarPart.BODY) {
-			if (SlotCarGame.instance.palette1Owned [id]){
+			if (GameController.i.palette1Owned [id]){
 				return true;
 			}
 		}
 		if (selectedPart == CarPart.BODY2) {
-			if (SlotCarGame.instance.palette2Owned[id]){
+			if (GameController.i.palette2Owned[id]){
 				return true;
 			}
 		}
 		if (selectedPart == CarPart.GLASS) {
-			if ( SlotCarGame.instance.palette3Owned[id]){
+			if ( GameController.i.palette3Owned[id]){
 				return true;
 			}
 		}
 		if (selectedPart == CarPart.RIMS) {
-			if (SlotCarGame.instance.palette4Owned[id]){
+			if (GameController.i.palette4Owned[id]){
 				return true;
 			}
 		}
@@ -396,14 +396,14 @@ public class Garage : MonoBehaviour {
 	public void setRims (int id) {
 		carScript.SetRims(id);
 		
-		SlotCarGame.instance.playerCars[carSelected].rimsSelected = id;
+		GameController.i.playerCars[carSelected].rimsSelected = id;
 		PlayerPrefs.SetInt("playerCars[" + carSelected + "].rimsSelected", id );
 		UpdateRimSelection ();
 	}
 	
 	private void UpdateRimSelection() {
 		for(int i=0; i < rimsScript.Count; i++){
-			if(rimsScript[i].id == SlotCarGame.instance.playerCars[carSelected].rimsSelected){
+			if(rimsScript[i].id == GameController.i.playerCars[carSelected].rimsSelected){
 				rimsScript[i].Select(true);
 			}else{
 				rimsScript[i].Select(false);
@@ -419,40 +419,40 @@ public class Garage : MonoBehaviour {
 		
 		Debug.Log ("UpdatePaletteSelection()");
 	
-		for (int i=0; i < SlotCarGame.instance.palette1Owned.Length; i++) {
+		for (int i=0; i < GameController.i.palette1Owned.Length; i++) {
 			
-			if(!SlotCarGame.instance.palette1Owned[i]){
+			if(!GameController.i.palette1Owned[i]){
 				palette1color[i].Lock();
 			}else{
-				palette1color[i].Select(SlotCarGame.instance.playerCars[carSelected].palette1Selected == i);
+				palette1color[i].Select(GameController.i.playerCars[carSelected].palette1Selected == i);
 			}
 		}
-		for (int i=0; i < SlotCarGame.instance.palette2Owned.Length; i++) {
-			if(!SlotCarGame.instance.palette2Owned[i]){
+		for (int i=0; i < GameController.i.palette2Owned.Length; i++) {
+			if(!GameController.i.palette2Owned[i]){
 				palette2color[i].Lock();
 			}else{
-				palette2color[i].Select(SlotCarGame.instance.playerCars[carSelected].palette2Selected == i);
+				palette2color[i].Select(GameController.i.playerCars[carSelected].palette2Selected == i);
 			}
 		}
-		for (int i=0; i < SlotCarGame.instance.palette3Owned.Length; i++) {
-			if(!SlotCarGame.instance.palette3Owned[i]){
+		for (int i=0; i < GameController.i.palette3Owned.Length; i++) {
+			if(!GameController.i.palette3Owned[i]){
 				palette3color[i].Lock();
 			}else{
-				palette3color[i].Select(SlotCarGame.instance.playerCars[carSelected].palette3Selected == i);
+				palette3color[i].Select(GameController.i.playerCars[carSelected].palette3Selected == i);
 			}
 		}
-		for (int i=0; i < SlotCarGame.instance.palette4Owned.Length; i++) {
-			if(!SlotCarGame.instance.palette4Owned[i]){
+		for (int i=0; i < GameController.i.palette4Owned.Length; i++) {
+			if(!GameController.i.palette4Owned[i]){
 				palette4color[i].Lock();
 			}else{
-				palette4color[i].Select(SlotCarGame.instance.playerCars[carSelected].palette4Selected == i);
+				palette4color[i].Select(GameController.i.playerCars[carSelected].palette4Selected == i);
 			}
 		}
 		
-		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette1Selected", SlotCarGame.instance.playerCars[carSelected].palette1Selected );
-		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette2Selected", SlotCarGame.instance.playerCars[carSelected].palette2Selected );
-		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette3Selected", SlotCarGame.instance.playerCars[carSelected].palette3Selected );
-		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette4Selected", SlotCarGame.instance.playerCars[carSelected].palette4Selected );
+		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette1Selected", GameController.i.playerCars[carSelected].palette1Selected );
+		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette2Selected", GameController.i.playerCars[carSelected].palette2Selected );
+		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette3Selected", GameController.i.playerCars[carSelected].palette3Selected );
+		PlayerPrefs.SetInt("playerCars[" + carSelected + "].palette4Selected", GameController.i.playerCars[carSelected].palette4Selected );
 	}
 
 	public void SelectBody () { selectedPart = CarPart.BODY;}
@@ -462,7 +462,7 @@ public class Garage : MonoBehaviour {
 
 	public void StartGame () {
 
-		if(!SlotCarGame.instance.playerCars[carSelected].owned){
+		if(!GameController.i.playerCars[carSelected].owned){
 			BuyCarDialog();
 			return;
 		}
@@ -494,7 +494,7 @@ public class Garage : MonoBehaviour {
 			btnPaint.IsOn = !btnPaint.IsOn;
 			return;
 		}
-		if(!SlotCarGame.instance.playerCars[carSelected].owned){
+		if(!GameController.i.playerCars[carSelected].owned){
 			btnPaint.IsOn = false;
 			return;
 		}
@@ -513,7 +513,7 @@ public class Garage : MonoBehaviour {
 			btnWheels.IsOn = !btnWheels.IsOn;
 			return;
 		}
-		if(!SlotCarGame.instance.playerCars[carSelected].owned){
+		if(!GameController.i.playerCars[carSelected].owned){
 			btnWheels.IsOn = false;
 			return;
 		}
@@ -530,7 +530,7 @@ public class Garage : MonoBehaviour {
 	/// Unlike paint and wheels, the owned check runs before the animating check here.
 	/// </summary>
 	public void UpgradeClick () {
-		if(!SlotCarGame.instance.playerCars[carSelected].owned){
+		if(!GameController.i.playerCars[carSelected].owned){
 			btnUpgrade.IsOn = false;
 			return;
 		}
@@ -601,7 +601,7 @@ public class Garage : MonoBehaviour {
 	}
 	
 	private void SetGameMode (int mode) {
-		SlotCarGame.instance.gameMode = mode;
+		GameController.i.gameMode = mode;
 		StartCoroutine(UIGameMode.ForceHide());
 		StartCoroutine(UIGameLocation.Show());
 	}
@@ -626,9 +626,9 @@ public class Garage : MonoBehaviour {
 	/// The chosen car is copied to the singleton only here, just before the race starts.
 	/// </summary>
 	void SetLocation (int location) {
-		SlotCarGame.instance.gameLocation = location;
-		SlotCarGame.instance.carSelected = carSelected;
-		SlotCarGame.instance.StartGame ();
+		GameController.i.gameLocation = location;
+		GameController.i.carSelected = carSelected;
+		GameController.i.StartGame ();
 	}
 	
 	/// <summary>
@@ -637,9 +637,9 @@ public class Garage : MonoBehaviour {
 	/// showingBG flag is cleared while that fade is still running.
 	/// </summary>
 	IEnumerator ShowBG () {
-		if(SlotCarGame.instance.showSplash){
+		if(GameController.i.showSplash){
 			splash.gameObject.SetActive(true);
-			SlotCarGame.instance.showSplash = false;
+			GameController.i.showSplash = false;
 			yield return new WaitForSeconds(2f);
 			
 			showingBG = true;
@@ -658,11 +658,11 @@ public class Garage : MonoBehaviour {
 	}
 	
 	public void updateCarMaterials () {
-		carScript.carBody.material.color = SlotCarGame.instance.playerCars[carSelected].colorBody;
-		carScript.carBody2.material.color = SlotCarGame.instance.playerCars[carSelected].colorBody2;
-		carScript.carGlass.material.color = SlotCarGame.instance.playerCars[carSelected].colorGlass;
+		carScript.carBody.material.color = GameController.i.playerCars[carSelected].colorBody;
+		carScript.carBody2.material.color = GameController.i.playerCars[carSelected].colorBody2;
+		carScript.carGlass.material.color = GameController.i.playerCars[carSelected].colorGlass;
 		
-		carScript.rimsColor = SlotCarGame.instance.playerCars[carSelected].colorRims;
+		carScript.rimsColor = GameController.i.playerCars[carSelected].colorRims;
 		carScript.UpdateRimsColor();
 	}
 	
@@ -671,13 +671,13 @@ public class Garage : MonoBehaviour {
 	/// over 0.3 s.
 	/// </summary>
 	public void BuyCar () {
-		if(SlotCarGame.instance.playerCars[carSelected].owned){
+		if(GameController.i.playerCars[carSelected].owned){
 			return;
 		}
-		if(SlotCarGame.instance.coins >= SlotCarGame.instance.carPrice[carSelected]){
-			SlotCarGame.instance.coins -= SlotCarGame.instance.carPrice[carSelected];
-			SlotCarGame.instance.playerCars[carSelected].owned = true;
-			SlotCarGame.instance.SaveGame ();
+		if(GameController.i.coins >= GameController.i.carPrice[carSelected]){
+			GameController.i.coins -= GameController.i.carPrice[carSelected];
+			GameController.i.playerCars[carSelected].owned = true;
+			GameController.i.SaveGame ();
 			StartCoroutine(lockedCarAlpha.Fade(lockedCarAlpha.GetAlpha(), 0, 0.3f));
 			
 			btnBplay.SetActive(true);
@@ -707,7 +707,7 @@ public class Garage : MonoBehaviour {
 		if(buyColor.gameObject.activeInHierarchy){
 			buyColor.gameObject.SetActive(false);
 		}
-		buyColor.alertText[0].text = " " + SlotCarGame.instance.colorPrice[buyColorID] + "$";
+		buyColor.alertText[0].text = " " + GameController.i.colorPrice[buyColorID] + "$";
 		buyColor.gameObject.SetActive(true);
 	}
 	
@@ -716,20 +716,20 @@ public class Garage : MonoBehaviour {
 	/// the price for its current level is shown, e.g. level 3 shows upgradePrice[3].
 	/// </summary>
 	public void UpdatePrices(){
-		if(SlotCarGame.instance.playerCars[carSelected].upgradeSpeed < 20 && SlotCarGame.instance.playerCars[carSelected].upgradeSpeed < SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxSpeed){
-			upgradeSpeedText.text = "" + SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeSpeed] + "$";
+		if(GameController.i.playerCars[carSelected].upgradeSpeed < 20 && GameController.i.playerCars[carSelected].upgradeSpeed < GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxSpeed){
+			upgradeSpeedText.text = "" + GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeSpeed] + "$";
 		}else{
 			upgradeSpeedText.text = "MAX.";
 		}
 		
-		if(SlotCarGame.instance.playerCars[carSelected].upgradeHandling < 20 && SlotCarGame.instance.playerCars[carSelected].upgradeHandling < SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxHandling){
-			upgradeHandlingText.text = "" + SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeHandling] + "$";
+		if(GameController.i.playerCars[carSelected].upgradeHandling < 20 && GameController.i.playerCars[carSelected].upgradeHandling < GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxHandling){
+			upgradeHandlingText.text = "" + GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeHandling] + "$";
 		}else{
 			upgradeHandlingText.text = "MAX.";
 		}
 		
-		if(SlotCarGame.instance.playerCars[carSelected].upgradeBraking < 20 && SlotCarGame.instance.playerCars[carSelected].upgradeBraking < SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxBraking){
-			upgradeBrakingText.text = "" + SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeBraking] + "$";
+		if(GameController.i.playerCars[carSelected].upgradeBraking < 20 && GameController.i.playerCars[carSelected].upgradeBraking < GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxBraking){
+			upgradeBrakingText.text = "" + GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeBraking] + "$";
 		}else{
 			upgradeBrakingText.text = "MAX.";
 		}
@@ -745,30 +745,30 @@ public class Garage : MonoBehaviour {
 		bool output = false;
 		
 		if (part == 0) {
-			if(SlotCarGame.instance.coins >= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeSpeed]){
-				if (SlotCarGame.instance.playerCars[carSelected].upgradeSpeed >= SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxSpeed) {
+			if(GameController.i.coins >= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeSpeed]){
+				if (GameController.i.playerCars[carSelected].upgradeSpeed >= GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxSpeed) {
 					return false;
 				}
-				SlotCarGame.instance.coins -= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeSpeed];
-				SlotCarGame.instance.playerCars[carSelected].upgradeSpeed++;
+				GameController.i.coins -= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeSpeed];
+				GameController.i.playerCars[carSelected].upgradeSpeed++;
 				output = true;
 			}
 		}else if (part == 1) {
-			if(SlotCarGame.instance.coins >= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeHandling]){
-				if (SlotCarGame.instance.playerCars[carSelected].upgradeHandling >= SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxHandling) {
+			if(GameController.i.coins >= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeHandling]){
+				if (GameController.i.playerCars[carSelected].upgradeHandling >= GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxHandling) {
 					return false;
 				}
-				SlotCarGame.instance.coins -= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeHandling];
-				SlotCarGame.instance.playerCars[carSelected].upgradeHandling++;
+				GameController.i.coins -= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeHandling];
+				GameController.i.playerCars[carSelected].upgradeHandling++;
 				output = true;
 			}
 		}else if (part == 2) {
-			if (SlotCarGame.instance.playerCars[carSelected].upgradeBraking >= SlotCarGame.instance.prefabCars[carSelected].GetComponent<PlayerCar>().maxBraking) {
+			if (GameController.i.playerCars[carSelected].upgradeBraking >= GameController.i.prefabCars[carSelected].GetComponent<PlayerCar>().maxBraking) {
 					return false;
 			}
-			if(SlotCarGame.instance.coins >= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeBraking]){
-				SlotCarGame.instance.coins -= SlotCarGame.instance.upgradePrice[SlotCarGame.instance.playerCars[carSelected].upgradeBraking];
-				SlotCarGame.instance.playerCars[carSelected].upgradeBraking++;
+			if(GameController.i.coins >= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeBraking]){
+				GameController.i.coins -= GameController.i.upgradePrice[GameController.i.playerCars[carSelected].upgradeBraking];
+				GameController.i.playerCars[carSelected].upgradeBraking++;
 				output = true;
 			}
 		}
@@ -777,7 +777,7 @@ public class Garage : MonoBehaviour {
 			NoMoneyDialog();
 		}
 		
-		SlotCarGame.instance.garageScript.UpdatePrices();
+		GameController.i.garageScript.UpdatePrices();
 		return output;
 	}
 	
@@ -785,17 +785,17 @@ public class Garage : MonoBehaviour {
 	/// rimsID is 1-based and rimsPrice is 0-based, so rims 1 costs rimsPrice[0].
 	/// </summary>
 	public void BuyRims(int rimsID){
-		buyRims.alertText[0].text = " " + SlotCarGame.instance.rimsPrice[rimsID-1] + "$";
+		buyRims.alertText[0].text = " " + GameController.i.rimsPrice[rimsID-1] + "$";
 		buyRims.gameObject.SetActive(true);
 	
 		buyRimsID = rimsID-1;
 	}
 	
 	public void ConfirmBuyRims(){
-		if(SlotCarGame.instance.coins >= SlotCarGame.instance.rimsPrice[buyRimsID]){
-			SlotCarGame.instance.coins -= SlotCarGame.instance.rimsPrice[buyRimsID];
-			SlotCarGame.instance.rimsOwned[buyRimsID] = true;
-			SlotCarGame.instance.SaveGame();
+		if(GameController.i.coins >= GameController.i.rimsPrice[buyRimsID]){
+			GameController.i.coins -= GameController.i.rimsPrice[buyRimsID];
+			GameController.i.rimsOwned[buyRimsID] = true;
+			GameController.i.SaveGame();
 			UpdateRimSelection();
 		}else{
 			NoMoneyDialog();
@@ -804,20 +804,20 @@ public class Garage : MonoBehaviour {
 	}
 	
 	public void ConfirmBuyColor(){
-		if(SlotCarGame.instance.coins >= SlotCarGame.instance.colorPrice[buyColorID]){
-			SlotCarGame.instance.coins -= SlotCarGame.instance.colorPrice[buyColorID];
+		if(GameController.i.coins >= GameController.i.colorPrice[buyColorID]){
+			GameController.i.coins -= GameController.i.colorPrice[buyColorID];
 			// The purchase goes to the palette of the part selected now, which must still be the
 			// part from when the dialog opened.
 			if (selectedPart == CarPart.BODY){
-				SlotCarGame.instance.palette1Owned[buyColorID] = true;
+				GameController.i.palette1Owned[buyColorID] = true;
 			}else if(selectedPart == CarPart.BODY2){
-				SlotCarGame.instance.palette2Owned[buyColorID] = true;
+				GameController.i.palette2Owned[buyColorID] = true;
 			}else if(selectedPart == CarPart.GLASS){
-				SlotCarGame.instance.palette3Owned[buyColorID] = true;
+				GameController.i.palette3Owned[buyColorID] = true;
 			}else if(selectedPart == CarPart.RIMS){
-				SlotCarGame.instance.palette4Owned[buyColorID] = true;
+				GameController.i.palette4Owned[buyColorID] = true;
 			}
-			SlotCarGame.instance.SaveGame();
+			GameController.i.SaveGame();
 			UpdatePaletteSelection();
 		}else{
 			NoMoneyDialog();

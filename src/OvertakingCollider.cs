@@ -52,7 +52,7 @@ public class OvertakingCollider : MonoBehaviour {
 				float zValue = enteringCollision[i].position.z - overtakePosition.z;
 				
 				if(zValue < 0 && (Mathf.Abs(xValue) + Mathf.Abs(yValue) < Mathf.Abs(zValue))){
-					SlotCarGame.instance.gameScript.Overtake();	
+					GameController.i.gameScript.Overtake();	
 				}
 				
 				deleteIndex = i;

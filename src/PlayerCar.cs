@@ -50,7 +50,7 @@ public class PlayerCar : MonoBehaviour {
             }
         }
         // Must run after the list is filled, or SetRims would find no set to show.
-        SetRims(X.i.playerCars[X.i.garageScript.carSelected].rimsSelected);
+        SetRims(GameController.i.playerCars[GameController.i.garageScript.carSelected].rimsSelected);
     }
 
     /// <summary>
@@ -91,7 +91,7 @@ public class PlayerCar : MonoBehaviour {
             // not spread to other cars sharing the asset.
             carBody.material = mat;
 
-            X.i.playerCars[X.i.garageScript.carSelected].colorBody = _color;
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].colorBody = _color;
         }
         else if (part == CarPart.BODY2)
         {
@@ -101,7 +101,7 @@ public class PlayerCar : MonoBehaviour {
             mat.color = _color;
             carBody2.material = mat;
 
-            X.i.playerCars[X.i.garageScript.carSelected].colorBody2 = _color;
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].colorBody2 = _color;
         }
         else if (part == CarPart.GLASS)
         {
@@ -111,17 +111,17 @@ public class PlayerCar : MonoBehaviour {
             mat.color = _color;
             carGlass.material = mat;
 
-            X.i.playerCars[X.i.garageScript.carSelected].colorGlass = _color;
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].colorGlass = _color;
         }
         else if (part == CarPart.RIMS)
         {
             rimsColor = _color;
             UpdateRimsColor();
 
-            X.i.playerCars[X.i.garageScript.carSelected].colorRims = _color;
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].colorRims = _color;
         }
 
-        X.i.SaveGame();
+        GameController.i.SaveGame();
     }
 
     /// <summary>

@@ -78,9 +78,9 @@ public class PlayerCarLow : MonoBehaviour {
         skydY = trailLeftT.position.y;
         paused = false;
 
-        acceleration = X.i.playerCars[X.i.carSelected].upgradeSpeed;
-        steering = X.i.playerCars[X.i.carSelected].upgradeHandling;
-        braking = X.i.playerCars[X.i.carSelected].upgradeBraking;
+        acceleration = GameController.i.playerCars[GameController.i.carSelected].upgradeSpeed;
+        steering = GameController.i.playerCars[GameController.i.carSelected].upgradeHandling;
+        braking = GameController.i.playerCars[GameController.i.carSelected].upgradeBraking;
     }
 
     private void SetRimsColor()
@@ -92,7 +92,7 @@ public class PlayerCarLow : MonoBehaviour {
                 Material childMat = childT.gameObject.GetComponent<MeshRenderer>().material;
                 // Rims are drawn at 70% of the saved colour, e.g. (1, 0.5, 0) becomes (0.7, 0.35,
                 // 0).
-                childMat.color = X.i.playerCars[X.i.garageScript.carSelected].colorRims*0.7f;
+                childMat.color = GameController.i.playerCars[GameController.i.garageScript.carSelected].colorRims*0.7f;
                 childT.gameObject.GetComponent<MeshRenderer>().material = childMat;
             }
         }
@@ -108,13 +108,13 @@ public class PlayerCarLow : MonoBehaviour {
     
     private void OnCollisionEnter(Collision collision)
     {
-        if (X.i.sounds)
+        if (GameController.i.sounds)
         {
-            audioSource.PlayOneShot(X.i.gameScript.carHit1, 1);
+            audioSource.PlayOneShot(GameController.i.gameScript.carHit1, 1);
         }
 
         // In mode 3, once time has run out, hits only play the first sound and cannot end the run.
-        if(X.i.gameMode == 3 && X.i.gameScript.timeLeft <=0 )
+        if(GameController.i.gameMode == 3 && GameController.i.gameScript.timeLeft <=0 )
         {
             return;
         }
@@ -136,10 +136,10 @@ public class PlayerCarLow : MonoBehaviour {
         // scrapes only play the first sound.
         if (cp.normal.z < -0.5f)
         {
-            X.i.gameScript.btnPause.SetActive(false);
-            if (X.i.sounds)
+            GameController.i.gameScript.btnPause.SetActive(false);
+            if (GameController.i.sounds)
             {
-                audioSource.PlayOneShot(X.i.gameScript.carHit2, 1);
+                audioSource.PlayOneShot(GameController.i.gameScript.carHit2, 1);
             }
             StartCoroutine(GameOver());
             // Extra drag slows the car during the half-second before the game-over screen.
@@ -151,11 +151,11 @@ public class PlayerCarLow : MonoBehaviour {
 
         // Muted each frame and raised again only while a skid is being drawn, so the sound stops
         // as soon as skidding ends.
-        X.i.gameScript.skidAudio.volume = 0;
+        GameController.i.gameScript.skidAudio.volume = 0;
 
         // Velocity is stored and the body put to sleep once per pause, then restored once on
         // resume.
-        if (X.i.gamePaused)
+        if (GameController.i.gamePaused)
         {            
             if (!paused)
             {
@@ -186,7 +186,7 @@ public class PlayerCarLow : MonoBehaviour {
         // Going back past z = -17 returns to the garage.
         if (this.transform.position.z <-17)
         {
-            X.i.StartGarage();
+            GameController.i.StartGarage();
         }
 
         // Skid marks and sound only appear above forward speed 35.
@@ -194,23 +194,23 @@ public class PlayerCarLow : MonoBehaviour {
         {
             if (showingLeftSkid)
             {
-                if (X.i.sounds)
+                if (GameController.i.sounds)
                 {
-                    X.i.gameScript.skidAudio.volume = 1f;
+                    GameController.i.gameScript.skidAudio.volume = 1f;
                 }
                 
-                X.i.gameScript.skids[0].transform.position = new Vector3(trailLeftT.position.x, skydY, trailLeftT.position.z);
-                X.i.gameScript.skids[2].transform.position = new Vector3(trailLeftFrontT.position.x, skydY, trailLeftFrontT.position.z);
+                GameController.i.gameScript.skids[0].transform.position = new Vector3(trailLeftT.position.x, skydY, trailLeftT.position.z);
+                GameController.i.gameScript.skids[2].transform.position = new Vector3(trailLeftFrontT.position.x, skydY, trailLeftFrontT.position.z);
             }
             if (showingRightSkid)
             {
-                if (X.i.sounds)
+                if (GameController.i.sounds)
                 {
-                    X.i.gameScript.skidAudio.volume = 1f;
+                    GameController.i.gameScript.skidAudio.volume = 1f;
                 }
 
-                X.i.gameScript.skids[1].transform.position = new Vector3(trailRightT.position.x, skydY, trailRightT.position.z);
-                X.i.gameScript.skids[3].transform.position = new Vector3(trailRightFrontT.position.x, skydY, trailRightFrontT.position.z);
+                GameController.i.gameScript.skids[1].transform.position = new Vector3(trailRightT.position.x, skydY, trailRightT.position.z);
+                GameController.i.gameScript.skids[3].transform.position = new Vector3(trailRightFrontT.position.x, skydY, trailRightFrontT.position.z);
             }
         }
      
@@ -249,14 +249,14 @@ public class PlayerCarLow : MonoBehaviour {
         gameOver = true;
         // Flag set first so further collisions are ignored during the delay.
         yield return new WaitForSeconds(0.5f);
-        X.i.gameScript.GameOver();
+        GameController.i.gameScript.GameOver();
     }
 
     private void SetMaterials()
     {
-        body.material.color = X.i.playerCars[X.i.carSelected].colorBody;
-        body2.material.color = X.i.playerCars[X.i.carSelected].colorBody2;
+        body.material.color = GameController.i.playerCars[GameController.i.carSelected].colorBody;
+        body2.material.color = GameController.i.playerCars[GameController.i.carSelected].colorBody2;
         // Glass keeps only 6% of the saved colour, which makes it near black.
-        glass.material.color = X.i.playerCars[X.i.carSelected].colorGlass*0.06f;
+        glass.material.color = GameController.i.playerCars[GameController.i.carSelected].colorGlass*0.06f;
     }
 }

@@ -45,9 +45,9 @@ public class ResultScreen : MonoBehaviour {
     private void InitValues()
     {
         // Raw distances are halved to a hundredth, e.g. 5000 becomes 100.
-        iTotalDistance = Mathf.RoundToInt(X.i.gameScript.distanceTraveledUI * 2 / 100);
-        iHighSpeedDistance = Mathf.RoundToInt(X.i.gameScript.highSpeedUI * 2 / 100);
-        iCloseOvertakes = X.i.gameScript.iOvertakes;
+        iTotalDistance = Mathf.RoundToInt(GameController.i.gameScript.distanceTraveledUI * 2 / 100);
+        iHighSpeedDistance = Mathf.RoundToInt(GameController.i.gameScript.highSpeedUI * 2 / 100);
+        iCloseOvertakes = GameController.i.gameScript.iOvertakes;
 
         // Each score line pays coins at its own rate, truncated: 100 distance gives 35 coins, each
         // close overtake 12.
@@ -55,19 +55,19 @@ public class ResultScreen : MonoBehaviour {
         iHighSpeedDistanceCoins = (int)(iHighSpeedDistance * 0.553f);
         iCloseOvertakesCoins = (int)(iCloseOvertakes * 12);
 
-        if (X.i.gameMode == 3)
+        if (GameController.i.gameMode == 3)
         {
-            Debug.Log("time coef "+(60 - X.i.gameScript.timeLeft) / 60);
+            Debug.Log("time coef "+(60 - GameController.i.gameScript.timeLeft) / 60);
             opositeLineTxt.text = LocalizationManager.i.GetText("TIME_BONUS");
             // Time bonus is distance scaled by the share of 60 seconds used, e.g. 100 distance
             // with 15 left gives 75.
-            iOpositeLine = Mathf.RoundToInt(iTotalDistance * ((60- X.i.gameScript.timeLeft) / 60));
+            iOpositeLine = Mathf.RoundToInt(iTotalDistance * ((60- GameController.i.gameScript.timeLeft) / 60));
             iOpositeLineCoins = (int)(iOpositeLine * 0.72f);
         }
         else
         {
             opositeLineTxt.text = LocalizationManager.i.GetText("OPOSITE_LINE");
-            iOpositeLine = Mathf.RoundToInt(X.i.gameScript.opositLine * 2 / 100);
+            iOpositeLine = Mathf.RoundToInt(GameController.i.gameScript.opositLine * 2 / 100);
             iOpositeLineCoins = (int)(iOpositeLine * 0.72f);
         }
     }
@@ -96,8 +96,8 @@ public class ResultScreen : MonoBehaviour {
 
         // Coins are added and saved as soon as the screen starts, before any count-up is shown.
         int totalCoinsInt = iTotalDistanceCoins + iCloseOvertakesCoins + iHighSpeedDistanceCoins + iOpositeLineCoins;
-        X.i.coins += totalCoinsInt;
-        PlayerPrefs.SetInt("coins", X.i.coins);
+        GameController.i.coins += totalCoinsInt;
+        PlayerPrefs.SetInt("coins", GameController.i.coins);
 
         iTotalScore = iTotalDistance + iCloseOvertakes + iHighSpeedDistance + iOpositeLine;
 
@@ -149,24 +149,24 @@ public class ResultScreen : MonoBehaviour {
     private void UpdateRecord()
     {
         // Modes 1 to 3 save to keys suffixed 0 to 2; any other mode saves no record.
-        if (X.i.gameMode == 1 && iTotalScore > X.i.bestScoreMode0)
+        if (GameController.i.gameMode == 1 && iTotalScore > GameController.i.bestScoreMode0)
         {
-            X.i.bestScoreMode0 = iTotalScore;
-            PlayerPrefs.SetInt("bestScoreMode0", X.i.bestScoreMode0);
+            GameController.i.bestScoreMode0 = iTotalScore;
+            PlayerPrefs.SetInt("bestScoreMode0", GameController.i.bestScoreMode0);
 
             showRecord = true;
         }
-        else if (X.i.gameMode == 2 && iTotalScore > X.i.bestScoreMode1)
+        else if (GameController.i.gameMode == 2 && iTotalScore > GameController.i.bestScoreMode1)
         {
-            X.i.bestScoreMode1 = iTotalScore;
-            PlayerPrefs.SetInt("bestScoreMode1", X.i.bestScoreMode1);
+            GameController.i.bestScoreMode1 = iTotalScore;
+            PlayerPrefs.SetInt("bestScoreMode1", GameController.i.bestScoreMode1);
 
             showRecord = true;
         }
-        else if (X.i.gameMode == 3 && iTotalScore > X.i.bestScoreMode2)
+        else if (GameController.i.gameMode == 3 && iTotalScore > GameController.i.bestScoreMode2)
         {
-            X.i.bestScoreMode2 = iTotalScore;
-            PlayerPrefs.SetInt("bestScoreMode2", X.i.bestScoreMode2);
+            GameController.i.bestScoreMode2 = iTotalScore;
+            PlayerPrefs.SetInt("bestScoreMode2", GameController.i.bestScoreMode2);
 
             showRecord = true;
         }

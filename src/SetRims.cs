@@ -24,13 +24,13 @@ public class SetRims : MonoBehaviour {
     {
         // Rim ids start at 1 while rimsOwned starts at 0; owned rims are applied, others start a
         // purchase.
-        if(X.i.rimsOwned[id-1])
+        if(GameController.i.rimsOwned[id-1])
         {
             garage.setRims(id);
         }
         else
         {
-            X.i.garageScript.BuyRims(id);
+            GameController.i.garageScript.BuyRims(id);
         }
         
     }
@@ -53,7 +53,7 @@ public class SetRims : MonoBehaviour {
         }
         sprite.color = color;
 
-        if(X.i.rimsOwned[id-1])
+        if(GameController.i.rimsOwned[id-1])
         {
             spriteLock.gameObject.SetActive(false);
         }

@@ -22,8 +22,8 @@ public class SettingsScript : MonoBehaviour {
 
     void Awake()
     {
-        btnMusic.IsOn = X.i.music;
-        btnSound.IsOn = X.i.sounds;
+        btnMusic.IsOn = GameController.i.music;
+        btnSound.IsOn = GameController.i.sounds;
 
         alphaControl = GetComponent<tk2dAlphaControl>();
         alphaControl.initLists();
@@ -40,13 +40,13 @@ public class SettingsScript : MonoBehaviour {
         alphaControl.setAlpha(1);
         anim.Play();
         // Opening the panel pauses the game; it is unpaused only when the close fade ends.
-        X.i.gamePaused = true;
+        GameController.i.gamePaused = true;
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape) && !X.i.blockedInput)
+        if (Input.GetKeyDown(KeyCode.Escape) && !GameController.i.blockedInput)
         {
             Close();
         }
@@ -54,33 +54,33 @@ public class SettingsScript : MonoBehaviour {
 
     public void MusicClick()
     {
-        X.i.music = !X.i.music;
-        btnMusic.IsOn = X.i.music;
-        if (X.i.music)
+        GameController.i.music = !GameController.i.music;
+        btnMusic.IsOn = GameController.i.music;
+        if (GameController.i.music)
         {
-            X.i.ResumeMusic();
+            GameController.i.ResumeMusic();
         }
         else
         {
-            X.i.StopMusic();
+            GameController.i.StopMusic();
         }
     }
 
     public void SoundsClick()
     {
-        X.i.sounds = !X.i.sounds;
-        btnSound.IsOn = X.i.sounds;
+        GameController.i.sounds = !GameController.i.sounds;
+        btnSound.IsOn = GameController.i.sounds;
         // Turning sounds off deactivates the Fabric object too.
-        X.i.fabricPrefab.SetActive(X.i.sounds);
+        GameController.i.fabricPrefab.SetActive(GameController.i.sounds);
     }
 
 
     public void SteerNext()
     {
-        X.i.steering++;
-        if (X.i.steering > maxSteering)
+        GameController.i.steering++;
+        if (GameController.i.steering > maxSteering)
         {
-            X.i.steering = 0;
+            GameController.i.steering = 0;
         }
 
         UpdateText();
@@ -88,10 +88,10 @@ public class SettingsScript : MonoBehaviour {
 
     public void SteerPrevious()
     {
-        X.i.steering--;
-        if (X.i.steering < 0)
+        GameController.i.steering--;
+        if (GameController.i.steering < 0)
         {
-            X.i.steering = maxSteering;
+            GameController.i.steering = maxSteering;
         }
 
         UpdateText();
@@ -99,10 +99,10 @@ public class SettingsScript : MonoBehaviour {
 
     public void AccNext()
     {
-        X.i.acc++;
-        if (X.i.acc > maxAcc)
+        GameController.i.acc++;
+        if (GameController.i.acc > maxAcc)
         {
-            X.i.acc = 0;
+            GameController.i.acc = 0;
         }
 
         UpdateText();
@@ -110,11 +110,11 @@ public class SettingsScript : MonoBehaviour {
 
     public void AccPrevious()
     {
-        X.i.acc--;
+        GameController.i.acc--;
         
-        if (X.i.acc < 0)
+        if (GameController.i.acc < 0)
         {
-            X.i.acc = maxAcc;
+            GameController.i.acc = maxAcc;
         }
 
         UpdateText();
@@ -127,21 +127,21 @@ public class SettingsScript : MonoBehaviour {
 
     private IEnumerator CloseWindow()
     {
-        if (X.i.gameScript != null)
+        if (GameController.i.gameScript != null)
         {
             // Throttle is dropped so the car does not keep accelerating after the panel closes.
-            X.i.gameScript.throttle = false;
+            GameController.i.gameScript.throttle = false;
         }
-        X.i.SaveSettings();
+        GameController.i.SaveSettings();
         StartCoroutine(alphaControl.Fade(1, 0f, 0.3f));
         yield return new WaitForSeconds(0.3f);
-        X.i.gamePaused = false;
+        GameController.i.gamePaused = false;
         this.gameObject.SetActive(false);
     }
 
     private void UpdateText()
     {
-        steeringTextMesh.text = X.i.steering + 1 + string.Empty;
-        accTextMesh.text = accText[X.i.acc];
+        steeringTextMesh.text = GameController.i.steering + 1 + string.Empty;
+        accTextMesh.text = accText[GameController.i.acc];
     }
 }

@@ -112,7 +112,7 @@ public class TrafficCar : MonoBehaviour {
 
 	void Update()
 	{
-		if (X.i.gamePaused)
+		if (GameController.i.gamePaused)
 		{
 			if (!paused)
 			{
@@ -209,7 +209,7 @@ public class TrafficCar : MonoBehaviour {
 	public void SetDirection(int dir)
 	{
 		// In game mode 2, lanes 0 and 1 drive toward -z (oncoming) and the other lanes toward +z.
-		if (X.i.gameMode == 2)
+		if (GameController.i.gameMode == 2)
 			direction = (dir == 0 || dir == 1) ? -1 : 1;
 		else
 			direction = 1;
@@ -354,7 +354,7 @@ public class TrafficCar : MonoBehaviour {
 	bool CanChangeLane()
 	{
 		// Lane changes happen only from lane 3 and only in modes 2 and 3.
-		if ((X.i.gameMode == 2 || X.i.gameMode == 3) && lane == 3)
+		if ((GameController.i.gameMode == 2 || GameController.i.gameMode == 3) && lane == 3)
 		{
 			return true;
 		}

@@ -102,13 +102,13 @@ public class UpgradeController : UIItem
         {
             // The level rises only if the purchase succeeds, yet the value is saved and prices
             // refreshed either way.
-            if (X.i.garageScript.Upgrade(0))
+            if (GameController.i.garageScript.Upgrade(0))
                 speed++;
             // Saved under a key that includes the selected car index, so each car keeps its own
             // levels.
-            PlayerPrefs.SetInt("playerCars[" + X.i.garageScript.carSelected + "].upgradeSpeed", speed);
-            X.i.playerCars[X.i.garageScript.carSelected].upgradeSpeed = speed;
-            X.i.garageScript.UpdatePrices();
+            PlayerPrefs.SetInt("playerCars[" + GameController.i.garageScript.carSelected + "].upgradeSpeed", speed);
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].upgradeSpeed = speed;
+            GameController.i.garageScript.UpdatePrices();
         }
 
         Debug.Log("UpgradeSpeed() " + speed);
@@ -118,11 +118,11 @@ public class UpgradeController : UIItem
     {
         if (handling < MAX_UPGRADE)
         {
-            if (X.i.garageScript.Upgrade(1))
+            if (GameController.i.garageScript.Upgrade(1))
                 handling++;
-            PlayerPrefs.SetInt("playerCars[" + X.i.garageScript.carSelected + "].upgradeHandling", handling);
-            X.i.playerCars[X.i.garageScript.carSelected].upgradeHandling = handling;
-            X.i.garageScript.UpdatePrices();
+            PlayerPrefs.SetInt("playerCars[" + GameController.i.garageScript.carSelected + "].upgradeHandling", handling);
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].upgradeHandling = handling;
+            GameController.i.garageScript.UpdatePrices();
         }
     }
 
@@ -130,11 +130,11 @@ public class UpgradeController : UIItem
     {
         if (braking < MAX_UPGRADE)
         {
-            if (X.i.garageScript.Upgrade(2))
+            if (GameController.i.garageScript.Upgrade(2))
                 braking++;
-            PlayerPrefs.SetInt("playerCars[" + X.i.garageScript.carSelected + "].upgradeBraking", braking);
-            X.i.playerCars[X.i.garageScript.carSelected].upgradeBraking = braking;
-            X.i.garageScript.UpdatePrices();
+            PlayerPrefs.SetInt("playerCars[" + GameController.i.garageScript.carSelected + "].upgradeBraking", braking);
+            GameController.i.playerCars[GameController.i.garageScript.carSelected].upgradeBraking = braking;
+            GameController.i.garageScript.UpdatePrices();
         }
     }
 }

@@ -1,0 +1,10 @@
+/// <summary>
+/// Paintable part of a car, one palette each.
+/// </summary>
+public enum CarPart
+{
+	BODY,
+	BODY2,
+	GLASS,
+	RIMS
+}
