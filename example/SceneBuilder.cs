@@ -439,7 +439,7 @@ public static class SceneBuilder
         Label("TotalDistanceLabel", r, LString.TOTAL_DISTANCE);
         Label("CloseOvertakesLabel", r, LString.CLOSE_OVERTAKES);
         Label("HighSpeedLabel", r, LString.HIGH_SPEED);
-        result.opositeLineTxt = Text("OppositeLaneLabel", r);
+        result.opositeLineTxt = Text("ResultOppositeLaneLabel", r);
         Label("TotalLabel", r, LString.TOTAL);
         result.totalDistance = Text("ResultDistance", r);
         result.totalDistanceCoins = Text("ResultDistanceCoins", r);
