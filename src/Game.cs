@@ -435,9 +435,8 @@ public class Game : MonoBehaviour
 				{
 					leftBiome.Add(Biome.HILL_TO_MEADOW);
 				}
-				// The index uses leftBiome.Count, which equals rightBiome.Count here, so it reads
-				// the last right-side entry before anything is added.
-				if(rightBiome[leftBiome.Count - 1] == Biome.HILL)
+				// The right side's own last entry decides its transition piece.
+				if(rightBiome[rightBiome.Count - 1] == Biome.HILL)
 				{
 					rightBiome.Add(Biome.HILL_TO_MEADOW);
 				}
@@ -741,9 +740,8 @@ public class Game : MonoBehaviour
 		carScript.showingLeftSkid = brake;
 		carScript.showingRightSkid = brake;
 
-		// The left key raises steeringRight; this matches GetAcc, where positive tilt counts
-		// towards it.
-		if(Input.GetKey(KeyCode.LeftArrow) || GetAcc() > 0.45f)
+		// The right key raises steeringRight, as positive tilt does in GetAcc.
+		if(Input.GetKey(KeyCode.RightArrow) || GetAcc() > 0.45f)
 		{
 			steeringRight += Time.deltaTime;
 		}
@@ -752,7 +750,7 @@ public class Game : MonoBehaviour
 			steeringRight = 0;
 		}
 
-		if(Input.GetKey(KeyCode.RightArrow) || GetAcc() < -0.45f)
+		if(Input.GetKey(KeyCode.LeftArrow) || GetAcc() < -0.45f)
 		{
 			steeringLeft += Time.deltaTime;
 		}
@@ -823,8 +821,11 @@ public class Game : MonoBehaviour
 				usableTraffic.Add(i);
 			}
 		}
-		// Random.Range throws if every traffic car is already active, since the list is then
-		// empty.
+		// When every traffic car is already active, none is spawned.
+		if(usableTraffic.Count == 0)
+		{
+			return;
+		}
 		int trIndex = usableTraffic[UnityEngine.Random.Range(0, usableTraffic.Count)];
 		int randomLane = UnityEngine.Random.Range(0, lineX.Length);
 		// The new lane always differs from the previous spawn, so two cars never appear back to

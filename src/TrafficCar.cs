@@ -69,9 +69,10 @@ public class TrafficCar : MonoBehaviour {
 		hazardSignals = false;
 
 		lifeTime = 0f;
-		// targetSpeed starts equal to speed, so a new car does not brake until traffic lowers it.
+		// targetSpeed starts equal to the velocity SetDirection gives (speed × 1.66), so a new car
+		// does not brake until traffic lowers it.
 		speed = Random.Range(15f, 20f);
-		targetSpeed = speed;
+		targetSpeed = speed * 1.66f;
 		rigidBody.velocity = Vector3.zero;
 		rigidBody.angularVelocity = Vector3.zero;
 		transform.rotation = Quaternion.identity;

@@ -102,8 +102,7 @@ public class tk2dAlphaControl : MonoBehaviour
 	public IEnumerator Fade(float startA, float targetA, float duration)
 	{	
 		float time = 0.0f;
-		// The loop exits before reaching exactly targetA, so the last alpha set is slightly short
-		// of the target; call setAlpha(targetA) afterwards if the exact value matters.
+		// The loop stops short of targetA, so the target is set once it ends.
 		while(time < duration)
 		{	
 			float alpha = Mathf.SmoothStep(startA, targetA , time/duration);
@@ -113,6 +112,7 @@ public class tk2dAlphaControl : MonoBehaviour
 			time += 0.03f;
 			yield return new WaitForSeconds(0.03f);
 		}
+		setAlpha(targetA);
 	}
 	
 	public float GetAlpha()

@@ -8,9 +8,9 @@ using Xunit;
 public static class Play
 {
     /// <summary>Builds the scene on a reset engine and plays the commands, as the start does.</summary>
-    public static GameController Start(string commands = "wait 3")
+    public static GameController Start(string commands = "wait 3", int seed = 1)
     {
-        Engine.Reset(1);
+        Engine.Reset(seed);
         LocalizationManager.instance = null;
         var gc = SceneBuilder.Build();
         Run(commands);
@@ -25,9 +25,9 @@ public static class Play
 public static class Race
 {
     /// <summary>From the garage: Play, a mode, a location, then the loading; returns the race.</summary>
-    public static Game Start(int mode, int location, string before = "")
+    public static Game Start(int mode, int location, string before = "", int seed = 1)
     {
-        var gc = Play.Start("wait 4\n" + before);
+        var gc = Play.Start("wait 4\n" + before, seed);
         Play.Run($"click Garage(Clone) StartGame\nwait 0.7\nclick Garage(Clone) SetGameMode{mode}\nwait 0.7\nclick Garage(Clone) SetLocation{location + 1}\nwait 3");
         return gc.gameScript;
     }

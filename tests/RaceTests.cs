@@ -160,11 +160,12 @@ public class RaceTests
     {
         var game = Race.Start(1, 0);
         Play.Run("click Game(Clone) throttlePress\nwait 3");
-        Race.Traffic(game, 1, 8);
-        Play.Run("wait 2");
+        Race.Traffic(game, 1, 8).GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 15);
+        for (int f = 0; f < 120 && game.iOvertakes == 0; f++) Engine.Step();
+        Assert.Contains(game.scoreFade, p => p.activeSelf);
+        Play.Run("wait 1");
         Assert.Equal(1, game.iOvertakes);
         Assert.Equal("1", Play.Text("Overtakes"));
-        Assert.Contains(game.scoreFade, p => p.activeSelf);
     }
 
     [Fact]
