@@ -16,7 +16,16 @@ public static class Commands
             var words = (hash >= 0 ? line.Substring(0, hash) : line).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
             if (words[0] == "quit") break;
-            if (!Execute(words)) Console.WriteLine("unknown command: " + line.Trim());
+            bool known;
+            try
+            {
+                known = Execute(words);
+            }
+            catch (FormatException)
+            {
+                known = false;
+            }
+            if (!known) Console.WriteLine("unknown command: " + line.Trim());
         }
         PlayerPrefs.Flush();
     }

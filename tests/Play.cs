@@ -1,4 +1,5 @@
 // Test helper: every test starts from a reset engine, empty PlayerPrefs and the start's scene.
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,7 @@ public static class Play
     public static GameController Start(string commands = "wait 3", int seed = 1)
     {
         Engine.Reset(seed);
+        CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         LocalizationManager.instance = null;
         var gc = SceneBuilder.Build();
         Run(commands);
