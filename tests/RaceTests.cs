@@ -72,6 +72,12 @@ public class RaceTests
             Assert.Equal(s.objRiverLeft.activeSelf, s.objRiverRight.activeSelf);
         }
         Assert.Contains(segments, s => s.transform.position.z >= 300);
+        var decor = new List<bool>();
+        foreach (var s in segments)
+            foreach (Transform biome in s.transform)
+                if (biome.gameObject.activeSelf && biome.FindChild("Windmill") != null) decor.Add(biome.FindChild("Windmill").gameObject.activeSelf);
+        Assert.Contains(true, decor);
+        Assert.Contains(false, decor);
         Assert.Equal(game.borderColor[1], game.borderSprite[0].color);
         Assert.False(game.dustParticles.activeSelf);
     }
@@ -179,11 +185,13 @@ public class RaceTests
         side.transform.position = Race.Player.transform.position + new Vector3(-1.7f, 0, 0);
         Play.Run("wait 0.1");
         Assert.False(Race.Car.gameOver);
+        Assert.Same(game.carHit1, Race.Car.GetComponent<AudioSource>().lastOneShot);
 
         front.transform.position = Race.Player.transform.position + new Vector3(0, 0, 6);
         front.GetComponent<Rigidbody>().velocity = Vector3.zero;
         Play.Run("wait 1");
         Assert.True(Race.Car.gameOver);
+        Assert.Same(game.carHit2, Race.Car.GetComponent<AudioSource>().lastOneShot);
         Assert.False(game.btnPause.activeSelf);
         Play.Run("wait 5");
         int distance = Mathf.RoundToInt(game.distanceTraveledUI * 2 / 100);

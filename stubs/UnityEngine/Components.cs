@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public void SetTexture(string propertyName, Texture texture) => textures[propertyName] = texture;
-        public Texture GetTexture(string propertyName) => textures.TryGetValue(propertyName, out var t) ? t : null;
     }
 
     public class Renderer : Component
