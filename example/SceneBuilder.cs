@@ -81,11 +81,13 @@ public static class SceneBuilder
         return Obj(name, parent, active).AddComponent<tk2dSprite>();
     }
 
-    static void Label(string name, Transform parent, string key, Letters letters = Letters.UPPER_FIRST)
+    static tk2dTextMesh Label(string name, Transform parent, string key, Letters letters = Letters.UPPER_FIRST)
     {
-        var label = Text(name, parent).gameObject.AddComponent<SetLocalizedText>();
+        var text = Text(name, parent);
+        var label = text.gameObject.AddComponent<SetLocalizedText>();
         label.StringID = key;
         label.letters = letters;
+        return text;
     }
 
     static tk2dUIToggleButton Toggle(string name, Transform parent, string key)
@@ -460,8 +462,7 @@ public static class SceneBuilder
     /// <summary>A HUD label that slides in while its value changes.</summary>
     static void Popping(string name, Transform parent, string key, tk2dTextMesh value)
     {
-        Label(name, parent, key, Letters.UPPER_CASE);
-        var popping = parent.FindChild(name).gameObject.AddComponent<ShowHideObject>();
+        var popping = Label(name, parent, key, Letters.UPPER_CASE).gameObject.AddComponent<ShowHideObject>();
         popping.stringValue = value;
         popping.targetPosition = new Vector3(0, -1, 0);
     }

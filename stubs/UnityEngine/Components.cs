@@ -15,9 +15,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var o in Engine.objects)
-                    if (o.live && o.tag == "MainCamera" && o.GetComponent<Camera>() is Camera c) return c;
-                return null;
+                return Engine.Active<Camera>().Find(c => c.gameObject.tag == "MainCamera");
             }
         }
 
@@ -52,8 +50,7 @@ namespace UnityEngine
 
     public class TrailRenderer : Component
     {
-        public int clears;
-        public void Clear() => clears++;
+        public void Clear() { }
     }
 
     public class Texture : Object { }

@@ -60,24 +60,18 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point;
         public Vector3 normal;
     }
 
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
         public ContactPoint[] contacts;
-        public Transform transform => gameObject.transform;
     }
 
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public static class LayerMask
@@ -108,16 +102,18 @@ namespace UnityEngine
                 rb.transform.position += rb.velocity * dt;
             }
             var boxes = Engine.Active<BoxCollider>();
+            var bodies = boxes.ConvertAll(b => b.attachedRigidbody);
+            var mins = boxes.ConvertAll(b => b.Min);
+            var maxs = boxes.ConvertAll(b => b.Max);
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             var began = new List<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
-                    var a = boxes[i];
-                    var b = boxes[j];
-                    if (a.attachedRigidbody == b.attachedRigidbody || !Overlap(a, b)) continue;
-                    now.Add((a, b));
-                    if (!touching.Contains((a, b))) began.Add((a, b));
+                    if (bodies[i] == bodies[j] || !Overlap(mins[i], maxs[i], mins[j], maxs[j])) continue;
+                    var pair = (boxes[i], boxes[j]);
+                    now.Add(pair);
+                    if (!touching.Contains(pair)) began.Add(pair);
                 }
             var ended = new List<(BoxCollider, BoxCollider)>();
             foreach (var pair in touching)
@@ -144,10 +140,10 @@ namespace UnityEngine
             }
         }
 
-        static bool Overlap(BoxCollider a, BoxCollider b)
+        static bool Overlap(Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB)
         {
             for (int k = 0; k < 3; k++)
-                if (Axis(a.Max, k) <= Axis(b.Min, k) || Axis(b.Max, k) <= Axis(a.Min, k)) return false;
+                if (Axis(maxA, k) <= Axis(minB, k) || Axis(maxB, k) <= Axis(minA, k)) return false;
             return true;
         }
 
@@ -177,8 +173,7 @@ namespace UnityEngine
             return new Collision
             {
                 gameObject = other.gameObject,
-                collider = other,
-                contacts = new[] { new ContactPoint { normal = normal, point = receiver.transform.position } }
+                contacts = new[] { new ContactPoint { normal = normal } }
             };
         }
 
@@ -211,7 +206,7 @@ namespace UnityEngine
                 nearest = enter;
                 found = true;
                 var body = box.attachedRigidbody;
-                hit = new RaycastHit { collider = box, transform = body != null ? body.transform : box.transform, point = origin + d * enter, distance = enter };
+                hit = new RaycastHit { transform = body != null ? body.transform : box.transform };
             }
             return found;
         }

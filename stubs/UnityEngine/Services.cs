@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.inFixedStep ? Engine.FixedTime : Engine.FrameTime;
         public static float smoothDeltaTime => Engine.FrameTime;
-        public static float time => (float)Engine.Now;
     }
 
     public enum KeyCode { None, Escape, LeftArrow, RightArrow }
