@@ -736,7 +736,8 @@ public class Garage : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// part 0 is speed, 1 is handling and 2 is braking. It returns true only when coins were spent.
+	/// part 0 is speed, 1 is handling and 2 is braking. It returns true only when coins were spent,
+	/// and then the game is saved.
 	/// A failed attempt always shows the no-money dialog, even when the stat was already at its
 	/// limit.
 	/// </summary>
@@ -775,6 +776,8 @@ public class Garage : MonoBehaviour {
 		
 		if (!output){
 			NoMoneyDialog();
+		}else{
+			GameController.i.SaveGame();
 		}
 		
 		GameController.i.garageScript.UpdatePrices();

@@ -49,13 +49,14 @@ public class StartTests
             Play.Run("wait 4\nclick Garage(Clone) OpenSettings\nclick Settings SteerNext\nclick Settings Close\nwait 1");
             gc.coins = 700;
             gc.SaveGame();
-            Play.Run("quit");
+            Play.Run("toggle btnUpgrade Garage(Clone) UpgradeClick\nwait 1\nclick UpgradePanel UpgradeSpeed\nquit");
 
             Engine.Reset(1);
             PlayerPrefs.Open(file);
             SceneBuilder.Build();
             Play.Run("wait 4");
-            Assert.Equal("700", Play.Text("Coins"));
+            Assert.Equal("650", Play.Text("Coins"));
+            Assert.Equal("100$", Play.Text("SpeedPrice"));
             Assert.Equal(1, GameController.i.steering);
             Assert.True(GameController.i.playerCars[0].owned);
             Assert.Equal(75f / 256f, GameController.i.playerCars[0].colorGlass.a, 4);
