@@ -90,9 +90,10 @@ public static class Commands
         Find(objectName)?.SendMessage(method, argument);
     }
 
-    /// <summary>Prints "object: text" for every active text mesh.</summary>
+    /// <summary>Prints "object: text" for every active text mesh that can be seen (alpha above 0).</summary>
     public static void Show(TextWriter output)
     {
-        foreach (var text in Engine.Active<tk2dTextMesh>()) output.WriteLine(text.name + ": " + text.text);
+        foreach (var text in Engine.Active<tk2dTextMesh>())
+            if (text.color.a > 0) output.WriteLine(text.name + ": " + text.text);
     }
 }

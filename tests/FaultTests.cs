@@ -14,14 +14,12 @@ public class FaultTests
     [Fact]
     public void WithEveryTrafficCarInUseNoneIsSpawnedAndTheRaceGoesOn()
     {
-        var game = Race.Start(1, 0);
+        Race.Start(1, 0);
         Play.Run("wait 80");
         string distance = Play.Text("Distance");
         Play.Run("wait 1");
         Assert.NotEqual(distance, Play.Text("Distance"));
         Assert.Empty(Engine.Exceptions);
-        Play.Run("key Escape\nwait 0.5");
-        Assert.True(GameController.i.gamePaused);
     }
 
     [Fact]

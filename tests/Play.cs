@@ -27,9 +27,12 @@ public static class Play
 public static class Race
 {
     /// <summary>From the garage: Play, a mode, a location, then the loading; returns the race.</summary>
-    public static Game Start(int mode, int location, string before = "", int seed = 1)
+    public static Game Start(int mode, int location, string before = "", int seed = 1) =>
+        From(Play.Start("wait 4\n" + before, seed), mode, location);
+
+    /// <summary>From the garage as it is now: Play, a mode, a location, then the loading.</summary>
+    public static Game From(GameController gc, int mode, int location)
     {
-        var gc = Play.Start("wait 4\n" + before, seed);
         Play.Run($"click Garage(Clone) StartGame\nwait 0.7\nclick Garage(Clone) SetGameMode{mode}\nwait 0.7\nclick Garage(Clone) SetLocation{location + 1}\nwait 3");
         return gc.gameScript;
     }

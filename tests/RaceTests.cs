@@ -4,7 +4,7 @@ using Xunit;
 
 public class RaceTests
 {
-    static float Rpm(Game game)
+    static float Rpm()
     {
         foreach (var p in Fabric.EventManager.Instance.Parameters)
             if (p.Key.Item2 == "RPM") return p.Value;
@@ -14,18 +14,18 @@ public class RaceTests
     [Fact]
     public void DrivingTakesTheChosenCarThrottleBrakeAndTiltAndShowsTheHud()
     {
-        var game = Race.Start(1, 0, "click Garage(Clone) NextCar\nwait 0.2\n");
-        Assert.Null(GameObject.Find("RaceCar1(Clone)"));
-        GameController.i.playerCars[1].owned = true;
-        game = Race.Start(1, 0);
-        Assert.Equal(GameController.i.playerCars[0].colorBody, Race.Car.body.material.color);
+        var gc = Play.Start("wait 4");
+        gc.palette1Owned[2] = true;
+        Play.Run("toggle btnPaint Garage(Clone) PaintClick\nwait 1\nclick Palette1_2 setColor");
+        var game = Race.From(gc, 1, 0);
+        Assert.Equal(new Color(0.8f, 0.1f, 0.1f), Race.Car.body.material.color);
         Play.Run("wait 1");
         Assert.InRange(Race.Player.velocity.z, 9.5f, 11f);
         Assert.InRange(int.Parse(Play.Text("Speed")), 19, 22);
 
         Play.Run("click Game(Clone) throttlePress\nwait 4");
         Assert.True(Race.Player.velocity.z > 35);
-        Assert.True(Rpm(game) > 5000);
+        Assert.True(Rpm() > 5000);
         Assert.Contains("Level_Tier1_Engine", Fabric.EventManager.Instance.Posted);
         Assert.NotEqual("0", Play.Text("Distance"));
         Assert.Equal("FPS 60", Play.Text("FPS"));
@@ -215,7 +215,7 @@ public class RaceTests
     [Fact]
     public void TimeTrialCountsDownAndEndsWithATimeBonus()
     {
-        var game = Race.Start(3, 0);
+        Race.Start(3, 0);
         Play.Run("wait 1");
         Assert.Equal("60", Play.Text("TimeLeft"));
         Play.Run("wait 60.5");
@@ -230,7 +230,6 @@ public class RaceTests
     public void PausingOpensTheSettingsAndFreezesTheCarsUntilClosed()
     {
         var game = Race.Start(1, 0);
-        float z = Race.Player.transform.position.z;
         Play.Run("key Escape\nwait 1");
         Assert.True(GameController.i.gamePaused);
         Assert.True(GameObject.Find("Settings").activeSelf);

@@ -44,8 +44,7 @@ namespace UnityEngine
 
     public class Animation : Component
     {
-        public bool isPlaying;
-        public bool Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public class TrailRenderer : Component
