@@ -244,7 +244,8 @@ public class Game : MonoBehaviour
 
 
 	void OnApplicationPause(bool pauseStatus) {
-		PauseGame();
+		if(pauseStatus)
+			PauseGame();
     }
 	
 	void InitSkids()

@@ -26,6 +26,7 @@ public class ShowHideObject : MonoBehaviour {
     private tk2dAlphaControl alphaControl;
     private float animDuration;
     private Vector3 animStartPosition;
+    private float animStartAlpha;
 
     void Awake () 
     {
@@ -103,12 +104,14 @@ public class ShowHideObject : MonoBehaviour {
                 transform.localPosition = new Vector3(Mathf.SmoothStep(animStartPosition.x, targetPosition.x, animDuration / showDuration),
                                                       Mathf.SmoothStep(animStartPosition.y, targetPosition.y, animDuration / showDuration),
                                                       Mathf.SmoothStep(animStartPosition.z, targetPosition.z, animDuration / showDuration));
-                // Alpha rises from 0 to 1 over showDuration (0.3 s), faster than the 1 s hide.
-                alphaControl.setAlpha(animDuration / showDuration);
+                // Alpha rises to 1 over showDuration (0.3 s), faster than the 1 s hide, from 0 or from
+                // where an interrupted hide left it.
+                alphaControl.setAlpha(Mathf.Lerp(animStartAlpha, 1f, animDuration / showDuration));
             }
             else
             {
                 showing = true;
+                animStartAlpha = hiding ? alphaControl.GetAlpha() : 0f;
                 hiding = false;
                 animDuration = 0;
                 animStartPosition = transform.localPosition;

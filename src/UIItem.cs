@@ -58,7 +58,7 @@ public abstract class UIItem : MonoBehaviour
             // SmoothStep goes from the current position each step, so the move eases; once
             // duration reaches showDuration, t is 1 and the position lands exactly, ending the
             // loop.
-            while (transform.localPosition != showPosition)
+            while (animating && transform.localPosition != showPosition)
             {
                 transform.localPosition = new Vector3(Mathf.SmoothStep(transform.localPosition.x, showPosition.x, duration / showDuration),
                     Mathf.SmoothStep(transform.localPosition.y, showPosition.y, duration / showDuration), transform.localPosition.z);
@@ -81,7 +81,7 @@ public abstract class UIItem : MonoBehaviour
             animating = true;
 
             float duration = 0f;
-            while (transform.localPosition != startPosition)
+            while (animating && transform.localPosition != startPosition)
             {
                 transform.localPosition = new Vector3(Mathf.SmoothStep(transform.localPosition.x, startPosition.x, duration / hideDuration),
                     Mathf.SmoothStep(transform.localPosition.y, startPosition.y, duration / hideDuration), transform.localPosition.z);
@@ -96,13 +96,11 @@ public abstract class UIItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs even while animating and never sets animating, so a Show or Hide running alongside it
-    /// can keep that flag set.
+    /// Runs even while animating; clearing animating ends a running Show or Hide at its next step.
     /// </summary>
     public IEnumerator ForceHide()
     {
-        StopCoroutine(Show());
-        StopCoroutine(Hide());
+        animating = false;
         StartHiding();
 
         float duration = 0f;

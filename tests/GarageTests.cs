@@ -207,6 +207,9 @@ public class GarageTests
         Assert.False(garage.UIGameMode.isShowed);
         Assert.Equal(0f, garage.spriteBG.GetAlpha());
         Assert.False(Engine.QuitRequested);
+        Play.Run("click Garage(Clone) StartGame\nwait 0.1\nclick Garage(Clone) SetGameMode1\nwait 0.6\nkey Escape\nwait 0.6");
+        Assert.True(garage.UIGameMode.isShowed);
+        Play.Run("key Escape\nwait 0.6");
 
         Play.Run("click Garage(Clone) StartGame\nwait 0.6\nclick Garage(Clone) SetGameMode3\nwait 0.6\nclick Garage(Clone) SetLocation3\nwait 0.5");
         Assert.True(Active("LoadingCamera"));

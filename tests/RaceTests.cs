@@ -230,6 +230,8 @@ public class RaceTests
     public void PausingOpensTheSettingsAndFreezesTheCarsUntilClosed()
     {
         var game = Race.Start(1, 0);
+        Play.Run("resume\nwait 1");
+        Assert.False(GameController.i.gamePaused);
         Play.Run("key Escape\nwait 1");
         Assert.True(GameController.i.gamePaused);
         Assert.True(GameObject.Find("Settings").activeSelf);
