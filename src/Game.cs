@@ -925,7 +925,7 @@ public class Game : MonoBehaviour
 		{
 			if(!scoreFade[i].activeInHierarchy)
 			{
-				Vector2 tr = (Vector2)Camera.main.WorldToScreenPoint(carScript.transform.position);
+				Vector2 tr = Camera.main.WorldToScreenPoint(carScript.transform.position);
 				// Screen pixels are mapped to UI units at 100 pixels per unit, with the screen
 				// centre as the origin.
 				scoreFade[i].transform.localPosition = new Vector3(tr.x/100f - Screen.width/200f, tr.y/100f - Screen.height/200f, 2);

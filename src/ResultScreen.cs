@@ -53,7 +53,7 @@ public class ResultScreen : MonoBehaviour {
         // close overtake 12.
         iTotalDistanceCoins = (int)(iTotalDistance * 0.353f);
         iHighSpeedDistanceCoins = (int)(iHighSpeedDistance * 0.553f);
-        iCloseOvertakesCoins = (int)(iCloseOvertakes * 12);
+        iCloseOvertakesCoins = iCloseOvertakes * 12;
 
         if (GameController.i.gameMode == 3)
         {
