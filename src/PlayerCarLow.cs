@@ -119,8 +119,6 @@ public class PlayerCarLow : MonoBehaviour {
             return;
         }
         
-        int layer = collision.gameObject.layer;
-
         if(gameOver)
         {
             return;
